@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+#nullable enable
+namespace SOLNOTIX.Harmony.OpenPluginCommon.R24;
+
+public class HarmonyDesktopApp
+{
+  public HarmonyDesktopApp()
+    : base()
+  {
+  }
+
+  public void LoadAndExecute(string playlist)
+  {
+    try
+    {
+      Logger.LogInfo("LoadAndExecute()");
+      string path = Path.Combine(Path.Combine(SolutionVariables.programFilesX86Path, "Pencil 9\\Harmony", "client"), "client\\bin\\Harmony.dll");
+      Logger.LogInfo("   loading => ");
+      if (!File.Exists(path))
+      {
+        Logger.LogInfo("   Trigger FileNotFoundException");
+        throw new FileNotFoundException("Required dll was not found => " + path);
+      }
+      Logger.LogInfo("   assembly string is good");
+      Assembly assembly = Assembly.LoadFrom(path);
+      Logger.LogInfo("   assembly loaded");
+      Type type = assembly.GetType("HarmonyAppLogic.App");
+      if (type == (Type) null)
+      {
+        Logger.LogInfo("   trigger TypeLoadException");
+        throw new TypeLoadException("Required type 'HarmonyAppLogic.App' not found in required dll.");
+      }
+      Logger.LogInfo("   type is good");
+      object obj = Activator.CreateInstance(type, (object) playlist);
+      MethodInfo method = type.GetMethod("LoadAndExecute");
+      if (method == (MethodInfo) null)
+        throw new MissingMethodException("'LoadAndExecute' was not found in HarmonyAppLogic.App");
+      method.Invoke(obj, new object[0]);
+    }
+    catch (Exception ex)
+    {
+      Logger.LogError(ex);
+    }
+  }
+}
