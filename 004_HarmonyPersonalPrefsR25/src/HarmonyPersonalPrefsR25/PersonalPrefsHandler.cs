@@ -1,6 +1,7 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 using SOLNOTIX.Harmony.OpenPluginCommon.R25;
+using SOLNOTIX.Harmony.OpenPluginCommon.R24;
 
 namespace PersonalPreferencesPluginR25
 {

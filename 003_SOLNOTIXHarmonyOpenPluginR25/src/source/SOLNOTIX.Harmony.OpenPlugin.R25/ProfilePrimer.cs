@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using SOLNOTIX.Harmony.OpenPluginCommon.R25;
+using SOLNOTIX.Harmony.OpenPluginCommon.R24;
 
 namespace SOLNOTIX.Harmony.OpenPlugin.R25
 {
@@ -73,7 +74,7 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R25
             Logger.LogInfo("Determined product code " + productCode + " ...");
             string subkey = $@"SOFTWARE\Autodesk\AutoCAD\{productCode}";
 
-            using (var key = Autodesk.AutoCAD.Runtime.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(subkey))
+            using (var key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64).OpenSubKey(subkey))
             {
                 if (key != null)
                 {
