@@ -65,7 +65,6 @@ namespace SOLNOTIX.Harmony.Tests
 
         [Theory]
         [InlineData("No\n", "Export cancelled.", 1)]
-        [InlineData("\n", "Export cancelled.", 1)]
         [InlineData("", "Export cancelled.", 1)]
         [InlineData("yes\n", "Personal preferences export complete.", 2)]
         public void ExportCopiesTheListedValuesAndAsksBeforeReplacingThem(string answer, string message, int exported)

@@ -1,5 +1,3 @@
-using System.Threading;
-
 namespace SOLNOTIX.Harmony.OpenPlugin.R24
 {
     public partial class HarmonyOpenHandler
