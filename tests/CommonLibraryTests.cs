@@ -29,9 +29,19 @@ namespace SOLNOTIX.Harmony.Tests
             Assert.Equal(string.Empty, RegistryTools.DetermineAutodeskVersion("R23.1"));
             Assert.Equal(string.Empty, RegistryTools.DetermineAutodeskVersionAndProduct("R23.1\\ACAD-4101:409", "AutoCAD"));
             Assert.Equal(string.Empty, RegistryTools.DetermineAutodeskRegistryProductCode("R23.1\\ACAD-4101:409", "Civil3D"));
-            Assert.Equal(string.Empty, RegistryTools.DetermineAutodeskProduct("R23.1\\ACAD-4101:409"));
-            Assert.Equal("ACAD-", RegistryTools.DetermineAutodeskProduct(SolutionVariables.AUTOCAD_2025_PRODUCT_CODE));
-            Assert.Equal("ACAD-8100:409", RegistryTools.DetermineAutodeskProduct("R25.0\\Civil3D"));
+        }
+
+        [Theory]
+        [InlineData(SolutionVariables.AUTOCAD_2025_PRODUCT_CODE, "ACAD-")]
+        [InlineData("R25.0\\Civil3D", "ACAD-8100:409")]
+        [InlineData("R24.3\\Civil3D-7100:409", "ACAD-7100:409")]
+        [InlineData("R24.2\\Civil3D-6100:409", "ACAD-6100:409")]
+        [InlineData("R24.1\\Civil3D-5100:409", "ACAD-5100:409")]
+        [InlineData(SolutionVariables.AUTOCAD_2022_PRODUCT_CODE, "ACAD-5101:409")]
+        [InlineData("R23.1\\ACAD-4101:409", "")]
+        public void DetermineAutodeskProductGivesEachProductItsOwnCode(string versionAndProduct, string product)
+        {
+            Assert.Equal(product, RegistryTools.DetermineAutodeskProduct(versionAndProduct));
         }
 
         [Theory]
@@ -92,7 +102,7 @@ namespace SOLNOTIX.Harmony.Tests
                 if (mark != null)
                     key.SetValue("harmony", mark);
             // Mono lists key names in lower case: the product is matched on its digits.
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(product + @"\2025\ACAD-8101:409"))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(product + @"\R25.0\ACAD-8101:409"))
                 key.SetValue("ProfileName", "drafting");
             try
             {

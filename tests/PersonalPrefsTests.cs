@@ -88,6 +88,7 @@ namespace SOLNOTIX.Harmony.Tests
         [Fact]
         public void ImportWritesTheExportBackThroughTheDummyProfile()
         {
+            Assert.Contains("Personal preferences import failed.", RunCommand(ImportCommand));
             RunCommand(ExportCommand);
             Set(Profile + @"\General", "Scrollbars", 2);
             Set(Profile + @"\Drawing Window\Layout", "Tabs", 0);

@@ -22,12 +22,12 @@ public class HarmonyProfileChecker
   private string SetVersion(string version)
   {
     if (version.Contains("R25.0\\ACAD-"))
-      return "2025";
+      return "R25.0";
     if (version.Contains("R24.3\\ACAD-"))
-      return "2024";
+      return "R24.3";
     if (version.Contains("R24.2\\ACAD-"))
-      return "2023";
-    return version.Contains("R24.1\\ACAD-") ? "2022" : string.Empty;
+      return "R24.2";
+    return version.Contains("R24.1\\ACAD-") ? "R24.1" : string.Empty;
   }
 
   public bool IsHarmonyProfile()
@@ -62,7 +62,7 @@ public class HarmonyProfileChecker
               continue;
             foreach (string versionName in productKey.GetSubKeyNames())
             {
-              if (!(versionName != this._version))
+              if (versionName.Equals(this._version, StringComparison.OrdinalIgnoreCase))
               {
                 using (RegistryKey versionKey = productKey.OpenSubKey(versionName))
                 {

@@ -26,17 +26,17 @@ public class RegistryTools
 
   public static string DetermineAutodeskProduct(string versionAndProduct)
   {
-    if (versionAndProduct.Contains("Civil3D"))
-      return "ACAD-8100:409";
     if (versionAndProduct.Contains("ACAD-8101:409"))
       return "ACAD-";
     if (versionAndProduct.Contains("Civil3D-7100:409"))
-      return "ACAD-7101:409";
+      return "ACAD-7100:409";
     if (versionAndProduct.Contains("Civil3D-6100:409"))
-      return "ACAD-6101:409";
+      return "ACAD-6100:409";
     if (versionAndProduct.Contains("Civil3D-5100:409"))
-      return "ACAD-5101:409";
-    return versionAndProduct.Contains("ACAD-5101:409") ? "ACAD-5100:409" : string.Empty;
+      return "ACAD-5100:409";
+    if (versionAndProduct.Contains("Civil3D"))
+      return "ACAD-8100:409";
+    return versionAndProduct.Contains("ACAD-5101:409") ? "ACAD-5101:409" : string.Empty;
   }
 
   public static string DetermineAutodeskVersion(string versionAndProduct)

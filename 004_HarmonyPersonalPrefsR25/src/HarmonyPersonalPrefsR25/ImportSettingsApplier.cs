@@ -42,14 +42,14 @@ namespace PersonalPreferencesPluginR25
                 Application.SetSystemVariable("FILEDIA", 0);
                 Application.SetSystemVariable("CMDDIA", 0);
                 ProfileHelper.SwitchToDummyProfile("SOLNOTIX_TempProfile_PrefsSync");
-                RegistryHelper.CopyKeysFromOriginalExport(subKeyPath, userRegPath);
+                bool imported = RegistryHelper.CopyKeysFromOriginalExport(subKeyPath, userRegPath);
 
                 // Unload the 'behind the scenes' DMS menu group.
                 ProfileHelper.TryUnloadMenuGroup("DMS");
 
                 ProfileHelper.SwitchBackToProfile(originalProfile);
                 ProfileHelper.DeleteDummyProfile("SOLNOTIX_TempProfile_PrefsSync");
-                ed.WriteMessage("\nPersonal preferences import complete.");
+                ed.WriteMessage(imported ? "\nPersonal preferences import complete." : "\nPersonal preferences import failed.");
             }
             catch (Exception)
             {

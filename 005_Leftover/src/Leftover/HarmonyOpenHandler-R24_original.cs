@@ -44,7 +44,7 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R24
             }
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
-            Editor ed = doc.Editor;
+            Editor ed = doc?.Editor;
 
             try
             {
