@@ -9,7 +9,7 @@ public static class AutodeskProductChecker
   {
     try
     {
-      return Type.GetType("Autodesk.Civil.ApplicationServices.Core, AeccPressurePipes, Version=20.0.0.0, Culture=neutral, PublicKeyToken=null") != (Type) null;
+      return Type.GetType("Autodesk.Civil.ApplicationServices.Core, AeccPressurePipes, Version=20.0.0.0, Culture=neutral, PublicKeyToken=null") != null;
     }
     catch
     {

@@ -8,7 +8,6 @@ namespace SOLNOTIX.Harmony.OpenPluginCommon.R24;
 public class HarmonyDesktopApp
 {
   public HarmonyDesktopApp()
-    : base()
   {
   }
 
@@ -28,17 +27,17 @@ public class HarmonyDesktopApp
       Assembly assembly = Assembly.LoadFrom(path);
       Logger.LogInfo("   assembly loaded");
       Type type = assembly.GetType("HarmonyAppLogic.App");
-      if (type == (Type) null)
+      if (type == null)
       {
         Logger.LogInfo("   trigger TypeLoadException");
         throw new TypeLoadException("Required type 'HarmonyAppLogic.App' not found in required dll.");
       }
       Logger.LogInfo("   type is good");
-      object obj = Activator.CreateInstance(type, (object) playlist);
+      object app = Activator.CreateInstance(type, playlist);
       MethodInfo method = type.GetMethod("LoadAndExecute");
-      if (method == (MethodInfo) null)
+      if (method == null)
         throw new MissingMethodException("'LoadAndExecute' was not found in HarmonyAppLogic.App");
-      method.Invoke(obj, new object[0]);
+      method.Invoke(app, new object[0]);
     }
     catch (Exception ex)
     {

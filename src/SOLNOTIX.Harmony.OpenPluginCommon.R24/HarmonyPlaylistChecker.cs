@@ -10,11 +10,11 @@ public static class HarmonyPlaylistChecker
     try
     {
       DirectoryInfo directoryInfo = new DirectoryInfo(path);
-      FileInfo[] playlistFiles = directoryInfo.GetFiles("Harmony-playlist.xml");
+      FileInfo[] playlistFiles = directoryInfo.GetFiles(SolutionVariables.HARMONY_PLAYLIST);
       if (playlistFiles.Length != 0)
         return playlistFiles[0].FullName;
-      if (directoryInfo.GetFiles("Harmony-playlist-pause.xml").Length != 0)
-        return "Harmony-playlist-pause.xml";
+      if (directoryInfo.GetFiles(SolutionVariables.HARMONY_PLAYLIST_PAUSE).Length != 0)
+        return SolutionVariables.HARMONY_PLAYLIST_PAUSE;
       string parentPath = Directory.GetParent(path).ToString();
       if (!string.IsNullOrEmpty(parentPath))
       {

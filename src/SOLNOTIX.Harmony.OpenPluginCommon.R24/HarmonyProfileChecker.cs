@@ -32,14 +32,14 @@ public class HarmonyProfileChecker
 
   public bool IsHarmonyProfile()
   {
-    bool flag = false;
+    bool isMarked = false;
     using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(this._keyPath))
     {
       if (registryKey != null)
       {
         if (registryKey.GetValue("harmony") is string profileValue)
-          flag = profileValue == "harmony";
-        if (flag)
+          isMarked = profileValue == "harmony";
+        if (isMarked)
           return this.ConfirmProductProfile();
       }
     }
@@ -70,15 +70,15 @@ public class HarmonyProfileChecker
                     continue;
                   foreach (string profileKeyName in versionKey.GetSubKeyNames())
                   {
-                    bool flag = false;
+                    bool isProductKey = false;
                     if (this._product == "ACAD-")
                     {
                       if (profileKeyName == this._product)
-                        flag = true;
+                        isProductKey = true;
                     }
                     else if (profileKeyName.Contains(this._product))
-                      flag = true;
-                    if (flag)
+                      isProductKey = true;
+                    if (isProductKey)
                     {
                       using (RegistryKey profileKey = versionKey.OpenSubKey(profileKeyName))
                       {

@@ -7,22 +7,19 @@ namespace SOLNOTIX.Harmony.OpenPluginCommon.R24;
 public class HarmonyVersionChecker
 {
   public HarmonyVersionChecker()
-    : base()
   {
   }
 
   public bool IsHarmonyDesktopInstalled()
   {
-    Version? version;
-    if (!this.TryGetInstalledVersion(out version))
+    if (!this.TryGetInstalledVersion(out Version? version))
       return false;
-    Version result;
-    return Version.TryParse("1.5.0", out result) && version >= result;
+    return Version.TryParse(SolutionVariables.HARMONY_MINIMUM_VERSION, out Version minimumVersion) && version >= minimumVersion;
   }
 
   public bool TryGetInstalledVersion(out Version? version)
   {
-    version = (Version) null;
+    version = null;
     string registryValue = HarmonyVersionChecker.GetRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry64, "Software\\Pencil 9\\Harmony\\Update", "CurrentVersion") ?? HarmonyVersionChecker.GetRegistryValue(RegistryHive.LocalMachine, RegistryView.Registry32, "Software\\Pencil 9\\Harmony\\Update", "CurrentVersion") ?? HarmonyVersionChecker.GetRegistryValue(RegistryHive.CurrentUser, RegistryView.Registry64, "Software\\Pencil 9\\Harmony\\Update", "CurrentVersion") ?? HarmonyVersionChecker.GetRegistryValue(RegistryHive.CurrentUser, RegistryView.Registry32, "Software\\Pencil 9\\Harmony\\Update", "CurrentVersion");
     return Version.TryParse(registryValue, out version);
   }
@@ -39,16 +36,16 @@ public class HarmonyVersionChecker
       {
         using (RegistryKey subKey = baseKey.OpenSubKey(subKeyPath, false))
         {
-          object obj = subKey?.GetValue(valueName);
-          if (obj != null)
-            return obj.ToString();
+          object value = subKey?.GetValue(valueName);
+          if (value != null)
+            return value.ToString();
         }
       }
-      return (string) null;
+      return null;
     }
     catch
     {
-      return (string) null;
+      return null;
     }
   }
 }

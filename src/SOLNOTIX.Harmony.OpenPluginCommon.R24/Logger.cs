@@ -26,7 +26,7 @@ public static class Logger
       try
       {
         Directory.CreateDirectory(Path.GetDirectoryName(Logger._path));
-        File.AppendAllText(Logger._path, string.Format("[{0:yyyy-MM-dd HH:mm:ss}] {1}{2}", (object) DateTime.Now, (object) message, (object) Environment.NewLine));
+        File.AppendAllText(Logger._path, string.Format("[{0:yyyy-MM-dd HH:mm:ss}] {1}{2}", DateTime.Now, message, Environment.NewLine));
       }
       catch (Exception)
       {

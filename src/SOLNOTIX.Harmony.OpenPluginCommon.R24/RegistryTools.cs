@@ -7,7 +7,6 @@ namespace SOLNOTIX.Harmony.OpenPluginCommon.R24;
 public class RegistryTools
 {
   public RegistryTools()
-    : base()
   {
   }
 
@@ -16,7 +15,7 @@ public class RegistryTools
     try
     {
       using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(keyPath))
-        return registryKey != null ? registryKey.GetValue((string) null)?.ToString() ?? string.Empty : string.Empty;
+        return registryKey != null ? registryKey.GetValue(null)?.ToString() ?? string.Empty : string.Empty;
     }
     catch
     {
@@ -41,8 +40,8 @@ public class RegistryTools
 
   public static string DetermineAutodeskVersion(string versionAndProduct)
   {
-    string[] strArray = versionAndProduct.Split('\\');
-    return strArray.Length != 2 ? string.Empty : strArray[0];
+    string[] parts = versionAndProduct.Split('\\');
+    return parts.Length != 2 ? string.Empty : parts[0];
   }
 
   public static string DetermineAutodeskVersionAndProduct(string version, string product)
@@ -75,23 +74,23 @@ public class RegistryTools
     if (version.Contains("R25.0\\ACAD-"))
     {
       if (product.Contains("Civil3D"))
-        return "R25.0\\ACAD-8100:409";
-      return "R25.0\\ACAD-8101:409";
+        return SolutionVariables.CIVIL3D_2025_PRODUCT_CODE;
+      return SolutionVariables.AUTOCAD_2025_PRODUCT_CODE;
     }
     if (version.Contains("R24.3\\ACAD-"))
     {
       if (product.Contains("Civil3D"))
-        return "R24.3\\ACAD-7100:409";
-      return "R24.3\\ACAD-7101:409";
+        return SolutionVariables.CIVIL3D_2024_PRODUCT_CODE;
+      return SolutionVariables.AUTOCAD_2024_PRODUCT_CODE;
     }
     if (version.Contains("R24.2\\ACAD-"))
     {
       if (product.Contains("Civil3D"))
-        return "R24.2\\ACAD-6100:409";
-      return "R24.2\\ACAD-6101:409";
+        return SolutionVariables.CIVIL3D_2023_PRODUCT_CODE;
+      return SolutionVariables.AUTOCAD_2023_PRODUCT_CODE;
     }
     if (!version.Contains("R24.1\\ACAD-"))
       return string.Empty;
-    return product.Contains("Civil3D") ? "R24.1\\ACAD-5100:409" : "R24.1\\ACAD-5101:409";
+    return product.Contains("Civil3D") ? SolutionVariables.CIVIL3D_2022_PRODUCT_CODE : SolutionVariables.AUTOCAD_2022_PRODUCT_CODE;
   }
 }
