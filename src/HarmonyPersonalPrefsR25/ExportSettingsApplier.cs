@@ -1,6 +1,7 @@
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.EditorInput;
 using Microsoft.Win32;
+using SOLNOTIX.Harmony.OpenPluginCommon.R25;
 using System;
 
 namespace PersonalPreferencesPluginR25
@@ -36,7 +37,7 @@ namespace PersonalPreferencesPluginR25
                 }
 
                 // Construct our new destination path under Harmony
-                string exportRegPath = $"Software\\Cyledor\\Harmony\\Autodesk\\AutoCAD\\{tail}\\Prefs\\";
+                string exportRegPath = $"{SolutionVariables.HARMONY_KEYPATH}\\Autodesk\\AutoCAD\\{tail}\\Prefs\\";
 
                 // -- Check if our export path already exists --
                 using (RegistryKey exports = Registry.CurrentUser.OpenSubKey(exportRegPath))

@@ -2,6 +2,7 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Interop;
 using Microsoft.Win32;
+using SOLNOTIX.Harmony.OpenPluginCommon.R25;
 using System;
 
 namespace PersonalPreferencesPluginR25
@@ -37,18 +38,18 @@ namespace PersonalPreferencesPluginR25
                 }
 
                 // Builds: Software\Cyledor\Harmony\Autodesk\AutoCAD\R25.0\ACAD-8101:409\Prefs\
-                string subKeyPath = $"Software\\Cyledor\\Harmony\\Autodesk\\AutoCAD\\{versionAndLocalization}\\Prefs\\";
+                string subKeyPath = $"{SolutionVariables.HARMONY_KEYPATH}\\Autodesk\\AutoCAD\\{versionAndLocalization}\\Prefs\\";
                 Application.SetSystemVariable("CMDECHO", 0);
                 Application.SetSystemVariable("FILEDIA", 0);
                 Application.SetSystemVariable("CMDDIA", 0);
-                ProfileHelper.SwitchToDummyProfile("SOLNOTIX_TempProfile_PrefsSync");
+                ProfileHelper.SwitchToDummyProfile(SolutionVariables.SOLNOTIX_DUMMY_PROFILE_NAME);
                 bool imported = RegistryHelper.CopyKeysFromOriginalExport(subKeyPath, userRegPath);
 
                 // Unload the 'behind the scenes' DMS menu group.
                 ProfileHelper.TryUnloadMenuGroup("DMS");
 
                 ProfileHelper.SwitchBackToProfile(originalProfile);
-                ProfileHelper.DeleteDummyProfile("SOLNOTIX_TempProfile_PrefsSync");
+                ProfileHelper.DeleteDummyProfile(SolutionVariables.SOLNOTIX_DUMMY_PROFILE_NAME);
                 ed.WriteMessage(imported ? "\nPersonal preferences import complete." : "\nPersonal preferences import failed.");
             }
             catch (Exception)

@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
+using SOLNOTIX.Harmony.OpenPluginCommon.R25;
 using System;
 using System.Linq;
 
@@ -14,22 +15,22 @@ namespace PersonalPreferencesPluginR25
         // 1) Creates/Switches to a dummy profile in the
         //    user profile legacy registry tree.
         // --------------------------------------------------
-        public static bool SwitchToDummyProfile(string dummyProfileName = "SOLNOTIX_TempProfile_PrefsSync")
+        public static bool SwitchToDummyProfile(string dummyProfileName = SolutionVariables.SOLNOTIX_DUMMY_PROFILE_NAME)
         {
             try
             {
                 var profileManager = ((AcadPreferences)Autodesk.AutoCAD.ApplicationServices.Application.Preferences).Profiles;
-                ((IAcadPreferencesProfiles)profileManager).GetAllProfileNames(out object profileNamesObj);
+                profileManager.GetAllProfileNames(out object profileNamesObj);
                 string[] allProfiles = (string[])profileNamesObj;
 
                 if (!allProfiles.Contains(dummyProfileName, StringComparer.OrdinalIgnoreCase))
                 {
                     // Copy from *current* active profile
-                    string currentProfile = ((IAcadPreferencesProfiles)profileManager).ActiveProfile;
-                    ((IAcadPreferencesProfiles)profileManager).CopyProfile(currentProfile, dummyProfileName);
+                    string currentProfile = profileManager.ActiveProfile;
+                    profileManager.CopyProfile(currentProfile, dummyProfileName);
                 }
 
-                ((IAcadPreferencesProfiles)profileManager).ActiveProfile = dummyProfileName;
+                profileManager.ActiveProfile = dummyProfileName;
                 return true;
             }
             catch (System.Exception)
@@ -46,7 +47,7 @@ namespace PersonalPreferencesPluginR25
             try
             {
                 var profileManager = ((AcadPreferences)Autodesk.AutoCAD.ApplicationServices.Application.Preferences).Profiles;
-                ((IAcadPreferencesProfiles)profileManager).ActiveProfile = profileName;
+                profileManager.ActiveProfile = profileName;
                 return true;
             }
             catch (System.Exception)
@@ -58,19 +59,19 @@ namespace PersonalPreferencesPluginR25
         // --------------------------------------------------
         // 3) Deletes the dummy profile, if it exists.
         // --------------------------------------------------
-        public static bool DeleteDummyProfile(string dummyProfileName = "SOLNOTIX_TempProfile_PrefsSync")
+        public static bool DeleteDummyProfile(string dummyProfileName = SolutionVariables.SOLNOTIX_DUMMY_PROFILE_NAME)
         {
             var profileManager = ((AcadPreferences)Autodesk.AutoCAD.ApplicationServices.Application.Preferences).Profiles;
 
             try
             {
                 // Delete via the COM interface
-                ((IAcadPreferencesProfiles)profileManager).GetAllProfileNames(out object profileNamesObj);
+                profileManager.GetAllProfileNames(out object profileNamesObj);
                 string[] allProfiles = (string[])profileNamesObj;
 
                 if (allProfiles.Contains(dummyProfileName, StringComparer.OrdinalIgnoreCase))
                 {
-                    ((IAcadPreferencesProfiles)profileManager).DeleteProfile(dummyProfileName);
+                    profileManager.DeleteProfile(dummyProfileName);
                 }
                 
                 return true;
@@ -94,7 +95,7 @@ namespace PersonalPreferencesPluginR25
             AcadApplication app = (AcadApplication)Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
 
             // Construct the user-profile registry path
-            string keyPath = $@"Software\Autodesk\AutoCAD\R25.0\ACAD-8101:409\Profiles\{profileName}\General Configuration";
+            string keyPath = $@"{SolutionVariables.AUTOCAD_2025_PROFILES_REGKEY}{profileName}\General Configuration";
 
             using (RegistryKey generalConfigKey = Registry.CurrentUser.OpenSubKey(keyPath))
             {

@@ -69,15 +69,7 @@ namespace Autodesk.AutoCAD.Interop
         public uint LayoutCrosshairColor { get; set; }
     }
 
-    public interface IAcadPreferencesProfiles
-    {
-        string ActiveProfile { get; set; }
-        void GetAllProfileNames(out object pNames);
-        void CopyProfile(string oldProfileName, string newProfileName);
-        void DeleteProfile(string profileName);
-    }
-
-    public class AcadPreferencesProfiles : IAcadPreferencesProfiles
+    public class AcadPreferencesProfiles
     {
         internal static RegistryKey OpenProfilesKey() =>
             Registry.CurrentUser.CreateSubKey(HostApplicationServices.Current.UserRegistryProductRootKey + @"\Profiles");
