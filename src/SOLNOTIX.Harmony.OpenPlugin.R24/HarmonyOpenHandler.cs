@@ -36,8 +36,7 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R24
         {
             SOLNOTIX.Harmony.OpenPluginCommon.R24.HarmonyVersionChecker versionChecker = new SOLNOTIX.Harmony.OpenPluginCommon.R24.HarmonyVersionChecker();
 
-            bool bHarmonyDesktopInstalled = versionChecker.IsHarmonyDesktopInstalled();
-            if (!bHarmonyDesktopInstalled)
+            if (!versionChecker.IsHarmonyDesktopInstalled())
             {
                 Application.ShowAlertDialog("Harmony app is not installed.");
                 return;
@@ -62,9 +61,8 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R24
 
                 string dwgDirectory = Path.GetDirectoryName(ofd.Filename);
 
-                string playlistFile = string.Empty;
                 // Check for a playlist within the directory
-                playlistFile = SOLNOTIX.Harmony.OpenPluginCommon.R24.HarmonyPlaylistChecker.CheckForPlaylist(dwgDirectory);
+                string playlistFile = SOLNOTIX.Harmony.OpenPluginCommon.R24.HarmonyPlaylistChecker.CheckForPlaylist(dwgDirectory);
 
 
                 // Check if the playlist file is not empty and has the correct extension
@@ -126,18 +124,17 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R24
                         try
                         {
                             profiles = ((IAcadPreferences)Application.Preferences).Profiles;
-                            object profileList = null;
-                            profiles.GetAllProfileNames(out profileList);
+                            profiles.GetAllProfileNames(out object profileList);
                             if (((string[])profileList).Contains(loadedProfile))
                             {
                                 var checker = new SOLNOTIX.Harmony.OpenPluginCommon.R24.HarmonyProfileChecker(harmonyBasePreferencesPath + loadedProfile + "", version, product, loadedProfile);
                                 if (checker.IsHarmonyProfile())
                                 {
-                                    TempDrawingHandler tds = new TempDrawingHandler();
-                                    tds.CreateTemporaryDrawing();
+                                    TempDrawingHandler tempDrawingHandler = new TempDrawingHandler();
+                                    tempDrawingHandler.CreateTemporaryDrawing();
                                     profiles.ActiveProfile = loadedProfile;
                                     DrawingOpener(ofd.Filename);
-                                    tds.CloseTemporaryDrawing();
+                                    tempDrawingHandler.CloseTemporaryDrawing();
                                     return;
                                 }
                                 else
