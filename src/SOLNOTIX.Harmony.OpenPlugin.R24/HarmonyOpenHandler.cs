@@ -100,7 +100,7 @@ namespace SOLNOTIX.Harmony.OpenPlugin.R24
                         return;
                     }
 
-                    //ACAD AND HARMONY PROFILE CHECK GOES HERE
+                    //ACAD AND HARMONY PROFILE CHECK
                     string acadCUPath = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.Current.UserRegistryProductRootKey;
                     if(string.IsNullOrEmpty(acadCUPath))
                     {

@@ -14,12 +14,12 @@ public class HarmonyProfileChecker
   public HarmonyProfileChecker(string keyPath, string version, string product, string profileName)
   {
     this._keyPath = keyPath;
-    this._version = this.SetVersion(version);
+    this._version = this.GetRegistryVersion(version);
     this._product = product;
     this._profileName = profileName;
   }
 
-  private string SetVersion(string version)
+  private string GetRegistryVersion(string version)
   {
     if (version.Contains("R25.0\\ACAD-"))
       return "R25.0";
